@@ -1,0 +1,66 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>Each test starts from a cleared scene, with the engine's log silenced.</summary>
+public abstract class SceneTest
+{
+    protected const string Xml = @"<Dialogues>
+  <Level number=""1""><Diag><Line duration=""1"" color=""0"">Level one</Line></Diag></Level>
+  <Level number=""2"">
+    <Diag><Line duration=""1"" color=""0"">Hello</Line><Line duration=""1"" color=""0"">[...]</Line><Line duration=""1"" color=""1"">Bye</Line></Diag>
+    <Diag><Line duration=""2"" color=""1"">Launched</Line></Diag>
+    <Diag><Line duration=""1"" color=""0"">Faint</Line></Diag>
+    <Diag><Line duration=""1"" color=""0"">Over</Line></Diag>
+  </Level>
+</Dialogues>";
+
+    protected SceneTest()
+    {
+        Console.SetError(TextWriter.Null);
+        Host.Clear();
+        GUIManager.CloseDiag();
+        HeartHolder.TensionPercentage = 0;
+    }
+
+    protected static GameObject Make(string name, float x = 0, float y = 0, float z = 0) =>
+        new GameObject(name) { transform = { localPosition = new Vector3(x, y, z) } };
+
+    protected static T Add<T>(GameObject g, Action<T> set = null) where T : Component, new()
+    {
+        var component = g.AddComponent<T>();
+        set?.Invoke(component);
+        return component;
+    }
+
+    /// <summary>DialoguePlayer reading the test XML, and GUIManager.</summary>
+    protected static void Dialogues(int level = 2)
+    {
+        var g = Make("Dialogues");
+        Add<DialoguePlayer>(g, d => { d.GameAsset = new TextAsset(Xml); d.currentLevel = level; });
+        Add<GUIManager>(g, m => m.skin = new GUISkin());
+    }
+
+    /// <summary>The player's body and camera, facing +z.</summary>
+    protected static GameObject Player(float z = 0)
+    {
+        var player = Make("Player", 0, 1, z);
+        player.layer = LayerMask.NameToLayer("Player");
+        Add<CharacterController>(player);
+        Add<Camera>(player);
+        return player;
+    }
+
+    protected static GameObject Trigger(string name, float z, float depth = 1)
+    {
+        var trigger = Make(name, 0, 1, z);
+        Add<BoxCollider>(trigger, b => { b.isTrigger = true; b.size = new Vector3(4, 2, depth); });
+        return trigger;
+    }
+
+    protected static string Box => GUI.boxes.Count > 0 ? GUI.boxes[0].text : null;
+    protected static float Fade => iTween.CameraFadeAdd().GetComponent<GUITexture>().color.a;
+}
