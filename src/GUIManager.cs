@@ -22,6 +22,7 @@ public class GUIManager : MonoBehaviour {
     private static float fadeDuration = 1f;
 
 	void Start () {
+		showDiag = false;
 		currentDiag = -1;
 		currentLine = 0;
 	}

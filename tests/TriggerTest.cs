@@ -65,15 +65,17 @@ public class TriggerTest : SceneTest
     public void ChangeLevelFadesOutThenLoadsItsLevel()
     {
         string loaded = null;
-        Host.LevelBuilder = level => loaded = level;
+        Host.LevelBuilder = level => { loaded = level; Dialogues(); };
         GameObject player = null;
         Host.Build(() =>
         {
+            Dialogues();
             player = Player(0);
             Add<IBControls>(player, c => c.enabled = false);
             Add<ChangeLevel>(Trigger("Exit", 5), c => { c.levelName = "2"; c.fadeSpeed = 1; c.delayAfterFadeOut = 0.5f; });
         });
         Host.Frame();
+        GUIManager.OpenDiag(1);
         player.transform.position = new Vector3(0, 1, 5);
         Host.Run(0.5f);
         Assert.InRange(Fade, 0.4f, 0.6f);
@@ -83,7 +85,11 @@ public class TriggerTest : SceneTest
         Host.Run(0.2f);
         Assert.Equal("2", loaded);
         Assert.Equal("2", Application.loadedLevelName);
-        Assert.Empty(Host.Objects);
+        Assert.False(player);
+
+        // The new level starts with no dialogue showing.
+        Host.Frame();
+        Assert.False(GUIManager.showDiag);
     }
 
     [Theory]
