@@ -41,19 +41,11 @@ public static class Level
     // Sound and animation clips are blank placeholders.
     static AudioClip Clip(string name) => new AudioClip { name = name };
 
-    public static void Build(string name)
+    /// <summary>The player at (0, 1, 0) facing +z, with the prefab of its aiming sphere.</summary>
+    public static GameObject Player(bool lastLevel)
     {
-        bool last = name == "2";
-
         var aimingSphere = Host.Prefab(Make("Aiming Sphere"));
         Add<Renderer>(aimingSphere);
-        var blood = Host.Prefab(Make("Blood"));
-        Add<ParticleSystem>(blood);
-        var heatSeeker = Host.Prefab(Make("Heat Seeker"));
-        Add<Renderer>(heatSeeker);
-        Add<SphereCollider>(heatSeeker, s => { s.isTrigger = true; s.radius = 1; });
-        Add<HeatSeeker>(heatSeeker);
-        Add<FlockBehavior>(heatSeeker);
 
         var player = Make("Player", 0, 1, 0);
         player.layer = LayerMask.NameToLayer("Player");
@@ -64,19 +56,19 @@ public static class Level
         Add<Fisheye>(player);
         Add<BlurEffect>(player, b => b.enabled = false);
         Add<HeatSource>(player);
-        Add<HeartHolder>(player, h => { h.beatSound = Clip("beat"); h.maxFaint = 2; h.isTheLastLevel = last; h.lineToStartLastLevelRoutine = 2; });
+        Add<HeartHolder>(player, h => { h.beatSound = Clip("beat"); h.maxFaint = 2; h.isTheLastLevel = lastLevel; h.lineToStartLastLevelRoutine = 2; });
         Add<IBControls>(player);
         Add<WeaponCarrier>(player, w => w.AimingSphere = aimingSphere);
         Add<WallWalker>(player, w => { w.argh01 = Clip("argh01"); w.argh02 = Clip("argh02"); w.argh03 = Clip("argh03"); });
         Add<JoystickLook>(player);
         Add<MouseLook>(player);
         Add<FPSInputController>(player);
+        return player;
+    }
 
-        var story = Make("Dialogues");
-        Add<DialoguePlayer>(story, d => { d.GameAsset = new TextAsset(Dialogues); d.currentLevel = last ? 2 : 1; });
-        Add<GUIManager>(story, g => { g.skin = new GUISkin(); g.diagBox = new Rect(0, 0, 800, 60); });
-        Add<LevelStart>(story, s => s.dialogueAtStart = true);
-
+    /// <summary>The weapon lying ahead; its model holds the animation and the shot's sounds.</summary>
+    public static Weapon Weapon()
+    {
         var weapon = Make("Weapon", 0.5f, 0.2f, 1.5f);
         var model = Make("Weapon Model", 0.5f, 0.2f, 1.5f, weapon);
         Add<Animation>(model, a =>
@@ -88,7 +80,29 @@ public static class Level
         });
         Add<AudioSource>(model);
         Add<DesertEagleSounds>(model, s => { s.shoot_01 = Clip("shoot_01"); s.shoot_02 = Clip("shoot_02"); });
-        Add<Weapon>(weapon, w => { w.equipingDiag = 0; w.equipingLine = 1; });
+        return Add<Weapon>(weapon, w => { w.equipingDiag = 0; w.equipingLine = 1; });
+    }
+
+    public static void Build(string name)
+    {
+        bool last = name == "2";
+
+        var blood = Host.Prefab(Make("Blood"));
+        Add<ParticleSystem>(blood);
+        var heatSeeker = Host.Prefab(Make("Heat Seeker"));
+        Add<Renderer>(heatSeeker);
+        Add<SphereCollider>(heatSeeker, s => { s.isTrigger = true; s.radius = 1; });
+        Add<HeatSeeker>(heatSeeker);
+        Add<FlockBehavior>(heatSeeker);
+
+        Player(last);
+
+        var story = Make("Dialogues");
+        Add<DialoguePlayer>(story, d => { d.GameAsset = new TextAsset(Dialogues); d.currentLevel = last ? 2 : 1; });
+        Add<GUIManager>(story, g => { g.skin = new GUISkin(); g.diagBox = new Rect(0, 0, 800, 60); });
+        Add<LevelStart>(story, s => s.dialogueAtStart = true);
+
+        Weapon();
 
         // In view ahead: an enemy and a lamp to shoot.
         var enemy = Solid("Enemy", -3, 1, 14);

@@ -39,6 +39,7 @@ public class HeatSource : MonoBehaviour {
         if (heatLevel <= 0)
             particleSystem.Stop();
 
+        particleManagement();
 	}
 
     public void activateParticles()

@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -24,6 +26,8 @@ public abstract class SceneTest
         Host.Clear();
         GUIManager.CloseDiag();
         HeartHolder.TensionPercentage = 0;
+        HeatSource.AllHeatSources = null;
+        ChangeLevel.isChangingLevel = false;
     }
 
     protected static GameObject Make(string name, float x = 0, float y = 0, float z = 0) =>
@@ -59,6 +63,27 @@ public abstract class SceneTest
         var trigger = Make(name, 0, 1, z);
         Add<BoxCollider>(trigger, b => { b.isTrigger = true; b.size = new Vector3(4, 2, depth); });
         return trigger;
+    }
+
+    /// <summary>Runs frames until the condition holds, for at most a few minutes of game time.</summary>
+    protected static void RunUntil(Func<bool> condition)
+    {
+        for (int limit = Time.frameCount + 20000; !condition() && Time.frameCount < limit;)
+            Host.Frame();
+    }
+
+    /// <summary>Runs the frames and gives the times at which the clip was played.</summary>
+    protected static List<float> Plays(string clip, float seconds)
+    {
+        var times = new List<float>();
+        for (int frames = (int)Math.Round(seconds / Time.deltaTime); frames > 0; frames--)
+        {
+            int before = AudioSource.played.Count;
+            Host.Frame();
+            if (AudioSource.played.Skip(before).Any(p => p.clip.name == clip))
+                times.Add(Time.time);
+        }
+        return times;
     }
 
     protected static string Box => GUI.boxes.Count > 0 ? GUI.boxes[0].text : null;
