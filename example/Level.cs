@@ -83,6 +83,18 @@ public static class Level
         return Add<Weapon>(weapon, w => { w.equipingDiag = 0; w.equipingLine = 1; });
     }
 
+    /// <summary>A door wall across the way: a zone 3 units deep each side, the wall and its trigger.</summary>
+    public static DoorWall DoorWall(float z)
+    {
+        var doorWall = Make("Door Wall", 0, 1, z);
+        Add<ChildTriggerZone>(Box("Door Zone", z, new Vector3(20, 2, 6), true, doorWall));
+        var wall = Box("Wall", z, new Vector3(20, 4, 0.5f), false, doorWall);
+        wall.layer = LayerMask.NameToLayer("Door Wall");
+        Add<Renderer>(wall);
+        Add<ChildTrigger>(Box("Wall Trigger", z, new Vector3(20, 4, 0.5f), true, doorWall));
+        return Add<DoorWall>(doorWall);
+    }
+
     public static void Build(string name)
     {
         bool last = name == "2";
@@ -126,13 +138,7 @@ public static class Level
         Add<Activator>(Box("Activator", 4, new Vector3(20, 2, 1), true), a => { a.objectToActivate = hiddenLight; a.delay = 0.5f; });
         Add<DiagLauncher>(Box("Diag Launcher", 8, new Vector3(20, 2, 1), true), d => { d.diagNumber = 1; d.delay = 0.5f; });
 
-        var doorWall = Make("Door Wall", 0, 1, 20);
-        Add<ChildTriggerZone>(Box("Door Zone", 20, new Vector3(20, 2, 6), true, doorWall));
-        var wall = Box("Wall", 20, new Vector3(20, 4, 0.5f), false, doorWall);
-        wall.layer = LayerMask.NameToLayer("Door Wall");
-        Add<Renderer>(wall);
-        Add<ChildTrigger>(Box("Wall Trigger", 20, new Vector3(20, 4, 0.5f), true, doorWall));
-        Add<DoorWall>(doorWall);
+        DoorWall(20);
 
         var generator = Make("Generator", 0, 2, 30);
         Add<Renderer>(generator);

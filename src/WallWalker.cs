@@ -90,6 +90,7 @@ public class WallWalker : MonoBehaviour
         rigidbody.AddForce(impulseDirection * nearbyWall.impulseStrenght,ForceMode.Impulse);
         
         isWallImpulsed = true;
+        playSound();
     }
     
     public void DeactivateWallWalking()

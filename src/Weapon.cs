@@ -178,6 +178,7 @@ public class Weapon : MonoBehaviour
         }
 
         child_animation.CrossFade(animationState.name,0.1f);
+        child_animation.SendMessage("Shoot");
 
         // Restarting the timer keeps idle from cutting into rapid fire.
         CancelInvoke("IdleAnimation");

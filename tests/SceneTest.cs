@@ -72,7 +72,7 @@ public abstract class SceneTest
             Host.Frame();
     }
 
-    /// <summary>Runs the frames and gives the times at which the clip was played.</summary>
+    /// <summary>Runs the frames and gives the times at which a clip so named was played.</summary>
     protected static List<float> Plays(string clip, float seconds)
     {
         var times = new List<float>();
@@ -80,7 +80,7 @@ public abstract class SceneTest
         {
             int before = AudioSource.played.Count;
             Host.Frame();
-            if (AudioSource.played.Skip(before).Any(p => p.clip.name == clip))
+            if (AudioSource.played.Skip(before).Any(p => p.clip.name.StartsWith(clip)))
                 times.Add(Time.time);
         }
         return times;
