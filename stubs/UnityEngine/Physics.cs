@@ -56,12 +56,13 @@ namespace UnityEngine
         public float radius = 0.5f, height = 2;
         public Vector3 velocity { get; private set; }
 
-        internal override float Radius => radius;
+        // The radius scales with the wider of x and z, the height with y.
+        internal override float Radius => radius * Math.Max(Math.Abs(transform.lossyScale.x), Math.Abs(transform.lossyScale.z));
 
         internal override Vector3 Closest(Vector3 p)
         {
             var center = transform.position;
-            float half = Math.Max(0, height / 2 - radius);
+            float half = Math.Max(0, height * Math.Abs(transform.lossyScale.y) / 2 - Radius);
             return new Vector3(center.x, Mathf.Clamp(p.y, center.y - half, center.y + half), center.z);
         }
 
