@@ -8,7 +8,7 @@ public static class Level
     /// <summary>The dialogue XML that DialoguePlayer reads.</summary>
     public static string Dialogues;
 
-    static GameObject Make(string name, float x = 0, float y = 0, float z = 0, GameObject parent = null)
+    public static GameObject Make(string name, float x = 0, float y = 0, float z = 0, GameObject parent = null)
     {
         var g = new GameObject(name);
         g.transform.parent = parent ? parent.transform : null;
@@ -16,14 +16,14 @@ public static class Level
         return g;
     }
 
-    static T Add<T>(GameObject g, Action<T> set = null) where T : Component, new()
+    public static T Add<T>(GameObject g, Action<T> set = null) where T : Component, new()
     {
         var component = g.AddComponent<T>();
         set?.Invoke(component);
         return component;
     }
 
-    static GameObject Box(string name, float z, Vector3 size, bool trigger, GameObject parent = null)
+    public static GameObject Box(string name, float z, Vector3 size, bool trigger, GameObject parent = null)
     {
         var box = Make(name, 0, 1, z, parent);
         Add<BoxCollider>(box, b => { b.size = size; b.isTrigger = trigger; });

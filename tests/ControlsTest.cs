@@ -3,6 +3,7 @@ using System.Linq;
 using UnityEngine;
 using XInputDotNetPure;
 using Xunit;
+using static Level;
 
 public class ControlsTest : SceneTest
 {

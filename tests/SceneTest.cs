@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static Level;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
@@ -30,16 +31,6 @@ public abstract class SceneTest
         ChangeLevel.isChangingLevel = false;
     }
 
-    protected static GameObject Make(string name, float x = 0, float y = 0, float z = 0) =>
-        new GameObject(name) { transform = { localPosition = new Vector3(x, y, z) } };
-
-    protected static T Add<T>(GameObject g, Action<T> set = null) where T : Component, new()
-    {
-        var component = g.AddComponent<T>();
-        set?.Invoke(component);
-        return component;
-    }
-
     /// <summary>DialoguePlayer reading the test XML, and GUIManager.</summary>
     protected static void Dialogues(int level = 2)
     {
@@ -58,11 +49,14 @@ public abstract class SceneTest
         return player;
     }
 
-    protected static GameObject Trigger(string name, float z, float depth = 1)
+    protected static GameObject Trigger(string name, float z) => Box(name, z, new Vector3(4, 2, 1), true);
+
+    /// <summary>A solid body off to the side, that is not the player.</summary>
+    protected static GameObject Rock()
     {
-        var trigger = Make(name, 0, 1, z);
-        Add<BoxCollider>(trigger, b => { b.isTrigger = true; b.size = new Vector3(4, 2, depth); });
-        return trigger;
+        var rock = Make("Rock", 10, 1, 0);
+        Add<SphereCollider>(rock);
+        return rock;
     }
 
     /// <summary>Runs frames until the condition holds, for at most a few minutes of game time.</summary>

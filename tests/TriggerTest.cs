@@ -1,5 +1,6 @@
 using UnityEngine;
 using Xunit;
+using static Level;
 
 public class TriggerTest : SceneTest
 {
@@ -12,8 +13,7 @@ public class TriggerTest : SceneTest
             Dialogues();
             player = Player(0);
             Add<IBControls>(player, c => c.enabled = false);
-            rock = Make("Rock", 10, 1, 0);
-            Add<SphereCollider>(rock);
+            rock = Rock();
             Add<DiagLauncher>(Trigger("Launcher", 5), d => { d.diagNumber = 1; d.delay = 1; });
         });
         Host.Frame();
@@ -43,8 +43,7 @@ public class TriggerTest : SceneTest
         Host.Build(() =>
         {
             player = Player(0);
-            rock = Make("Rock", 10, 1, 0);
-            Add<SphereCollider>(rock);
+            rock = Rock();
             hidden = Make("Hidden");
             hidden.active = false;
             Add<Activator>(Trigger("Activator", 5), a => { a.objectToActivate = hidden; a.delay = 1; });

@@ -73,8 +73,8 @@ namespace UnityEngine
             var to = from + motion;
             to.y = Math.Max(to.y, Depth);
             transform.position = to;
-            var before = Physics.Solids(this, from);
-            if (Physics.Solids(this, to).Except(before).Any())
+            var solids = Physics.Solids(this, to);
+            if (solids.Count > 0 && solids.Except(Physics.Solids(this, from)).Any())
                 transform.position = from;
             velocity = (transform.position - from) / Time.deltaTime;
         }
@@ -169,7 +169,7 @@ namespace UnityEngine
             return hitInfo.collider;
         }
 
-        internal static IEnumerable<Collider> Colliders() =>
+        internal static List<Collider> Colliders() =>
             Host.Live().SelectMany(g => g.components.OfType<Collider>()).Where(c => c.enabled).ToList();
 
         static bool Meets(Collider a, Collider b) => a.gameObject != b.gameObject && !ignored[a.gameObject.layer, b.gameObject.layer];
@@ -202,7 +202,7 @@ namespace UnityEngine
             foreach (var body in Host.Live().Select(g => g.rigidbody).Where(b => b && !b.isKinematic).ToList())
                 body.Step(Time.deltaTime);
 
-            var colliders = Colliders().ToList();
+            var colliders = Colliders();
             var now = new HashSet<(Collider, Collider)>();
             for (int i = 0; i < colliders.Count; i++)
                 for (int j = i + 1; j < colliders.Count; j++)
