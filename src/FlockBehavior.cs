@@ -80,9 +80,8 @@ public class FlockBehavior : MonoBehaviour
 
         finalSteer = cohesionSteer + repulseSteer + randomSteer + toTargetSteer;
 
-	    // Translate moves in local space, so the steer is applied along the object's current
-	    // facing.
-	    transform.Translate(finalSteer);
+	    // The steer is in world space, so it is added to the position whatever the object's facing.
+	    transform.position += finalSteer;
 
         // Cleared so a frame with no neighbours or no target adds no stale steer.
         cohesionSteer = Vector3.zero;
@@ -182,7 +181,7 @@ public class FlockBehavior : MonoBehaviour
     /// Neighbours are rebuilt each physics step by OnTriggerStay; the finished list is kept for
     /// gizmo drawing.
     /// </summary>
-    private void LateUpdate()
+    private void FixedUpdate()
     {		
         debugCloseFlockers = closeFlockers;
         closeFlockers = new List<FlockBehavior>();

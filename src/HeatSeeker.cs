@@ -114,7 +114,6 @@ public class HeatSeeker : MonoBehaviour
         {
             randomPosition = Random.insideUnitSphere*moveWidthAroundTarget;
             finalPosition = hottestSource.transform.position + randomPosition + randomPosition.normalized*minDistanceFromSource;
-            i--;
                 
             if (Physics.Raycast(transform.position, finalPosition - transform.position,Vector3.Distance(transform.position, finalPosition)))
                 continue;
@@ -123,7 +122,7 @@ public class HeatSeeker : MonoBehaviour
                 continue;
             break;
 
-        } while (i > 0);
+        } while (--i > 0);
         
         // Zero tells FlockBehavior there is no target, so failing all tries makes the flocker stop
         // seeking.

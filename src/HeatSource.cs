@@ -36,11 +36,17 @@ public class HeatSource : MonoBehaviour {
         heatLevel = heatLevel - decreaseHeatRate * Time.deltaTime;
         heatLevel = Mathf.Clamp(heatLevel, 0, maximumHeatLevel);
 
-        if (heatLevel <= 0)
+        if (heatLevel <= 0 && particleSystem)
             particleSystem.Stop();
 
-        particleManagement();
+        if (particleSystem)
+            particleManagement();
 	}
+
+    void OnDestroy()
+    {
+        AllHeatSources.Remove(this);
+    }
 
     public void activateParticles()
     {

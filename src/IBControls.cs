@@ -114,12 +114,4 @@ public class IBControls : MonoBehaviour {
     {
         GamePad.SetVibration(PlayerIndex.One, 0, 0);
     }
-
-    void OnGUI()
-    {
-        if (Event.current.type == EventType.KeyDown && Event.current.keyCode == KeyCode.Space)
-        {
-            wallWalker.WallImpulse();
-        }
-    }
 }

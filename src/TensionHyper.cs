@@ -87,11 +87,11 @@ public class TensionHyper : MonoBehaviour
         if (hearHolder && HeartHolder.TensionPercentage < maxTensionPercentage)
         {
             // With the defaults, tension rises by 40% of its maximum while the current level is at
-            // or below 40%. Between 40% and 80%, the gap to 0.4 is added instead; 60% adds 20%.
+            // or below 40%. Between 40% and 80%, only the room left to 80% is added; 70% adds 10%.
             if (HeartHolder.TensionPercentage <= maxTensionPercentage - tenstionPercentageAdded)
                 hearHolder.raiseTension(tenstionPercentageAdded * hearHolder.maximumTension);
             else
-                hearHolder.raiseTension(Mathf.Abs(HeartHolder.TensionPercentage - tenstionPercentageAdded) * hearHolder.maximumTension);
+                hearHolder.raiseTension((maxTensionPercentage - HeartHolder.TensionPercentage) * hearHolder.maximumTension);
             
         }
     }

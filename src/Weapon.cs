@@ -124,6 +124,7 @@ public class Weapon : MonoBehaviour
     public void Unequip()
     {
         isEquiped = false;
+        transform.parent = null;
         var rigidbody = gameObject.AddComponent<Rigidbody>();
         this.rigidbody.collisionDetectionMode = CollisionDetectionMode.ContinuousDynamic;
     }

@@ -162,6 +162,7 @@ public class WeaponCarrier : MonoBehaviour {
 	
 	// equipment delegated to weapons
 	public void Equip(Weapon weapon){
+		if(equipedWeapon != weapon) Unequip();
 		weapon.Equip(this);
 		equipedWeapon = weapon;
 		

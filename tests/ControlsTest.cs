@@ -88,6 +88,13 @@ public class ControlsTest : SceneTest
         var wall = door.GetComponentInChildren<Renderer>().material;
         Host.Frame();
         Assert.Equal(door, walker.nearbyWall);
+        player.GetComponent<HeartHolder>().enabled = false;
+        var repaint = Event.current;
+        Event.current = new Event { type = EventType.KeyDown, keyCode = KeyCode.Space };
+        Host.Frame();
+        Event.current = repaint;
+        Assert.DoesNotContain(AudioSource.played, p => p.clip.name.StartsWith("argh"));
+        player.GetComponent<HeartHolder>().enabled = true;
         walker.nearbyWall = other;
         player.transform.position = new Vector3(0, 1, 10);
         Host.Frame();

@@ -59,12 +59,12 @@ public class HeatTest : SceneTest
     }
 
     [Fact]
-    public void TensionHyperAddsTheGapOverFortyPercentAndNothingFromEightyOrWhenHidden()
+    public void TensionHyperTopsUpToEightyPercentAndAddsNothingFromEightyOrWhenHidden()
     {
         Build(Hyper);
-        heart.tension = 6;
+        heart.tension = 7;
         Look(-90);
-        Assert.Equal(7.96f, heart.tension, 0.01f);
+        Assert.Equal(8, heart.tension, 0.01f);
         Look(90);
         heart.tension = 8.5f;
         Look(-90);
@@ -157,6 +157,11 @@ public class HeatTest : SceneTest
         flock.GetComponent<HeatSeeker>().positionChangeRate = 0.1f;
         for (int i = 0; i < 20; i++, Host.Run(0.12f))
             AroundSource(near);
+
+        far.heatLevel = 9;
+        Object.Destroy(far.gameObject);
+        Host.Run(0.1f);
+        AroundSource(near);
     }
 
     [Fact]
@@ -166,6 +171,7 @@ public class HeatTest : SceneTest
         Host.Build(() =>
         {
             flock = Flocker(0, 0);
+            flock.transform.localEulerAngles = new Vector3(0, 90, 0);
             flock.positionToReach = new Vector3(0, 1, 10);
             left = Flocker(-10, 0);
             right = Flocker(-9.9f, 0);

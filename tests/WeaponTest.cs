@@ -133,4 +133,17 @@ public class WeaponTest : SceneTest
         Assert.True(enemy);
         Assert.Equal(2, Shots);
     }
+
+    [Fact]
+    public void AnotherWeaponEquippedOnTheWalkDropsTheFirstBehind()
+    {
+        Build(true);
+        Host.SetAxis("Vertical", 1);
+        Host.Run(0.5f);
+        var other = Level.Weapon();
+        player.GetComponent<WeaponCarrier>().Equip(other);
+        Host.Run(0.5f);
+        Assert.True(other.isEquiped && !weapon.isEquiped);
+        Assert.True(weapon.transform.position.z < player.transform.position.z - 1);
+    }
 }
