@@ -70,7 +70,7 @@ public class HeatSource : MonoBehaviour {
             int numParticlesAlive = particleSystem.GetParticles(particles);
             for (int i = 0; i < numParticlesAlive; i++)
             {
-                Color color = (Color)particles[i].color;
+                Color color = particles[i].color;
                 color.a = particlesAlpha;
                 particles[i].color = color;
             }
@@ -84,7 +84,7 @@ public class HeatSource : MonoBehaviour {
                 int numParticlesAlive = particleSystem.GetParticles(particles);
                 for (int i = 0; i < numParticlesAlive; i++)
                 {
-                    Color color = (Color)particles[i].color;
+                    Color color = particles[i].color;
                     color.a = particlesAlpha;
                     particles[i].color = color;
                 }

@@ -26,8 +26,8 @@ public class WallWalker : MonoBehaviour
     
     void Start()
     {
-        wallLayer = (LayerMask)LayerMask.NameToLayer("Door Wall");
-        walkerLayer = (LayerMask)gameObject.layer;
+        wallLayer = LayerMask.NameToLayer("Door Wall");
+        walkerLayer = gameObject.layer;
         controller = GetComponent<CharacterController>();
         fpsInputController = (MonoBehaviour)GetComponent("FPSInputController");
     }
@@ -59,13 +59,13 @@ public class WallWalker : MonoBehaviour
 
         // Wall collision for the walker layer is off during the push and turned back on by
         // DeactivateWallWalking.
-        Physics.IgnoreLayerCollision((int)walkerLayer, (int)wallLayer, true);
+        Physics.IgnoreLayerCollision(walkerLayer, wallLayer, true);
         projectile = GameObject.CreatePrimitive(PrimitiveType.Cube);
         Destroy(projectile.renderer);
         
         projectile.transform.forward = nearbyWall.transform.forward * -1;
 
-        projectile.layer = (int)walkerLayer;
+        projectile.layer = walkerLayer;
 
         var rigidbody = projectile.AddComponent<Rigidbody>();
         rigidbody.useGravity = true;
@@ -95,7 +95,7 @@ public class WallWalker : MonoBehaviour
     
     public void DeactivateWallWalking()
     {
-        Physics.IgnoreLayerCollision((int)walkerLayer,(int)wallLayer,false);
+        Physics.IgnoreLayerCollision(walkerLayer,wallLayer,false);
         fpsInputController.enabled = true;
         stopImpulse = true;
         

@@ -125,7 +125,7 @@ public class Weapon : MonoBehaviour
     {
         isEquiped = false;
         transform.parent = null;
-        var rigidbody = gameObject.AddComponent<Rigidbody>();
+        gameObject.AddComponent<Rigidbody>();
         this.rigidbody.collisionDetectionMode = CollisionDetectionMode.ContinuousDynamic;
     }
     public void Aim(Targetable newTarget)
