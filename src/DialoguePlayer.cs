@@ -29,10 +29,10 @@ public class DialoguePlayer : MonoBehaviour {
     public void GetDialogue()
     {
 
-        XmlDocument XmlDocument = new XmlDocument();
-        XmlDocument.LoadXml(GameAsset.text);
+        XmlDocument xmlDocument = new XmlDocument();
+        xmlDocument.LoadXml(GameAsset.text);
 
-        XmlNodeList levelRoot = XmlDocument.GetElementsByTagName("Level");
+        XmlNodeList levelRoot = xmlDocument.GetElementsByTagName("Level");
 
         foreach (XmlNode levelNode in levelRoot)
         {

@@ -147,10 +147,10 @@ public class FlockBehavior : MonoBehaviour
         newVector3 = newVector3 * (detectDistance/(detectDistance - Vector3.Distance(otherFlocker.transform.position, transform.position)));
         newVector3 = newVector3*cohesionForce;
         
-        var distSqr = Vector3.Distance(otherFlocker.transform.position, transform.position);
+        var distance = Vector3.Distance(otherFlocker.transform.position, transform.position);
         // Beyond 90% of detect range the weight would blow up, so the previous steer is kept
         // instead.
-        if (distSqr > detectDistance*0.9f)
+        if (distance > detectDistance*0.9f)
         {
             newVector3 = initialSteer;
         }

@@ -50,8 +50,8 @@ public class HeatSeeker : MonoBehaviour
 
         // Casting against everything except the Player layer makes only non-player geometry block
         // the tension drain.
-        int playerLayerMask = LayerMask.NameToLayer("Player");
-	    int layerMask = 1 << playerLayerMask;
+        int playerLayer = LayerMask.NameToLayer("Player");
+	    int layerMask = 1 << playerLayer;
 	    layerMask = ~layerMask;
         if (lastRaiseTensionTime > raiseTensionRate &&
             Vector3.Distance(transform.position, hottestSource.transform.position) < absorbLifeDistance &&

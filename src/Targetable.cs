@@ -56,10 +56,10 @@ public class Targetable : MonoBehaviour {
         // sight; the layer is restored below.
         gameObject.layer = LayerMask.NameToLayer("Ghost");
 
-        var playerLayerMask = 1 << gameObject.layer;
-        playerLayerMask = ~playerLayerMask;
+        var layerMask = 1 << gameObject.layer;
+        layerMask = ~layerMask;
 
-        if (Physics.Raycast(mainCamera.transform.position, cameraDirection, out hit, Vector3.Distance(transform.position,mainCamera.transform.position), playerLayerMask))
+        if (Physics.Raycast(mainCamera.transform.position, cameraDirection, out hit, Vector3.Distance(transform.position,mainCamera.transform.position), layerMask))
         {
             if (hit.collider != collider)
             {

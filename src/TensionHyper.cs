@@ -56,11 +56,11 @@ public class TensionHyper : MonoBehaviour
         // The object is moved to the Ghost layer for a moment so the ray mask leaves it out. Its
         // own layer is restored afterwards.
         this.gameObject.layer = LayerMask.NameToLayer("Ghost");
-        int mask2 = 1 << this.gameObject.layer;
-        mask2 = ~mask2;
+        int layerMask = 1 << this.gameObject.layer;
+        layerMask = ~layerMask;
 
         // Anything the ray hits between the camera and this object counts as blocking the view.
-        if (Physics.Raycast(mainCamera.transform.position, toObject, out hit,Vector3.Distance(this.transform.position, mainCamera.transform.position), mask2) && hit.collider != this.collider)
+        if (Physics.Raycast(mainCamera.transform.position, toObject, out hit,Vector3.Distance(this.transform.position, mainCamera.transform.position), layerMask) && hit.collider != this.collider)
         {
             onScreen = false;
         }
